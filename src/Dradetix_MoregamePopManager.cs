@@ -16,12 +16,12 @@ public class Dradetix_MoregamePopManager : MonoBehaviour {
 
 
 #region Event_setting
-    /// <summary>
-    /// The listener is added on every enable and never removed, so each re-enable adds another
-    /// Close call.
-    /// </summary>
     private void OnEnable() {
         _CloseBtn.onClick.AddListener(Close);
+    }
+
+    private void OnDisable() {
+        _CloseBtn.onClick.RemoveListener(Close);
     }
 #endregion
 #region function_popup
