@@ -58,7 +58,7 @@ public class JobTests {
         Assert.Equal((new Vector3(5, 5, -10), 6.5f), (Camera.main.transform.position, Camera.main.orthographicSize));
         Assert.Equal(new Vector3(4, 4, -1), gm._start.transform.position);
         Assert.Equal(P(4, 4), gm._character.transform.position);
-        Assert.Equal(new[] { P(4, 4) }, new[] { gm._lineHint.GetPosition(0) }.Take(gm._lineHint.positionCount));
+        Assert.Equal((1, P(4, 4)), (gm._lineHint.positionCount, gm._lineHint.GetPosition(0)));
         Assert.Contains((Color32)gm._mat.color, gm._Color);
         Assert.Equal(new[] { "Lv 1", "1", "3" }, new[] { gm._curLevel.text, gm._curStage.text, gm._hintNumText.text });
         Assert.Equal(Menu.Depth3_game, Singleton<PopUp_Manager>.Instance._menu);

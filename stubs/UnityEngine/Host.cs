@@ -10,8 +10,7 @@ namespace UnityEngine {
         internal static bool playing;
         private static readonly List<Coroutine> coroutines = new List<Coroutine>();
         private static long frame;
-
-        public static double time { get; private set; }
+        private static double time;
 
         public static GameObject[] Active(string name) => objects.Where(g => g.activeSelf && g.name == name).ToArray();
 
