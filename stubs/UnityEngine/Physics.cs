@@ -5,7 +5,7 @@ using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine {
-    public class Collider : Component {
+    public abstract class Collider : Component {
         private bool _enabled = true;
 
         /// <summary>
@@ -20,8 +20,8 @@ namespace UnityEngine {
             }
         }
 
-        internal virtual Vector3 Closest(Vector3 p) => transform.position;
-        internal virtual bool Hit(Ray ray, out float distance) { distance = 0; return false; }
+        internal abstract Vector3 Closest(Vector3 p);
+        internal abstract bool Hit(Ray ray, out float distance);
     }
 
     public class BoxCollider : Collider {
@@ -133,10 +133,11 @@ namespace UnityEngine {
         /// </summary>
         internal static void Triggers() {
             var all = Colliders();
+            var rigid = all.Select(c => c.GetComponent<Rigidbody>() != null).ToArray();
             var now = new HashSet<(Collider, Collider)>();
             for (int i = 0; i < all.Count; i++)
                 for (int j = i + 1; j < all.Count; j++)
-                    if ((all[i].GetComponent<Rigidbody>() != null || all[j].GetComponent<Rigidbody>() != null) && Overlap(all[i], all[j]))
+                    if ((rigid[i] || rigid[j]) && Overlap(all[i], all[j]))
                         now.Add((all[i], all[j]));
             var entered = now.Where(p => !contacts.Contains(p)).ToList();
             contacts = now;
