@@ -123,7 +123,7 @@ public class Fill_GM : Dradetix_PuzzleGM {
     /// The stored hint count goes down only when a hint is actually shown.
     /// </summary>
     public void Hint() {
-        if (BF_DataManager.Instance.playerData._hintsNum > 0 && _hintUsed < _hintMax && !_isOnHint) {
+        if (BF_DataManager.Instance.playerData._hintsNum > 0 && _hintUsed < _hintMax && !_isOnHint && _lineHint.positionCount < _goal) {
             ResetPos();
             _hintUsed++;
             _isOnHint = true;
@@ -145,8 +145,6 @@ public class Fill_GM : Dradetix_PuzzleGM {
         Vector3[] points = BF_Table.Instance.GetTblDots(GetDataindex()).DotPositions;
         var n = points.Length;
         var count = _lineHint.positionCount;
-        // When the hint line already covers every dot, _isOnHint stays true, so no later hint can
-        // start on this stage.
         if (n != count) {
             if (setp > n) {
                 setp = n;
@@ -333,8 +331,8 @@ public class Fill_GM : Dradetix_PuzzleGM {
 
         CheckHelp();
 
-        // The hint limit is ceil(dots / 3); for 10 dots that gives 4 hints, or 16 revealed points,
-        // which the cap reduces to 10.
+        // The hint limit is ceil(dots / 3); for 10 dots that gives 4 hints, but Hint stops after
+        // the third, whose 12 revealed points the cap reduces to 10.
         _hintMax = (int)Mathf.Ceil(count / 3f);
         // Seeds the hint line with only the start point; ShowHitNum extends it from this count.
         _lineHint.SetVertexCount(1);

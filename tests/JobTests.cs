@@ -214,14 +214,16 @@ public class JobTests {
     }
 
     [Fact]
-    public void Hints_stop_at_the_dot_count_and_at_a_third_of_the_dots() {
+    public void Hints_stop_at_the_dot_count_and_are_not_spent_once_every_dot_shows() {
         Data._hintsNum = 10;
-        Load(0, 0);
-        for (int i = 0; i < 4; i++) {
-            gm.Hint();
-            Host.Run(0.5f);
+        foreach ((int stage, int dots, int left) in new[] { (0, 9, 7), (1, 8, 5) }) {
+            Load(0, stage);
+            for (int i = 0; i < 4; i++) {
+                gm.Hint();
+                Host.Run(0.5f);
+            }
+            Assert.Equal((dots, left), (gm._lineHint.positionCount, Data._hintsNum));
         }
-        Assert.Equal((9, 7), (gm._lineHint.positionCount, Data._hintsNum));
     }
 
     [Fact]
