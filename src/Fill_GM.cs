@@ -191,11 +191,11 @@ public class Fill_GM : Dradetix_PuzzleGM {
     public void ExportDot() {
         StreamWriter sr = File.CreateText("export.txt");
         sr.Write("1,");
-        var num = _line.GetComponent<LineRenderer>().positionCount - 1;
+        var num = _line.positionCount - 1;
         sr.Write(num);
         sr.Write(",");
         for (int i = 1; i < num + 1; i++) {
-            Vector3 temp = _line.GetComponent<LineRenderer>().GetPosition(i);
+            Vector3 temp = _line.GetPosition(i);
             sr.Write(temp.x);
             sr.Write(",");
             sr.Write(temp.y);
@@ -305,7 +305,7 @@ public class Fill_GM : Dradetix_PuzzleGM {
             block = ObjectPool.Instance.PopFromPool("BaseBlock");
             // Marks the tile as a path tile so InsertBlock does not cover it with a fixed block.
             _isUsedBlock[(int)points[i].x, (int)points[i].y] = true;
-            block.transform.position = new Vector3(points[i].x, points[i].y, points[i].z);
+            block.transform.position = points[i];
             block.transform.localScale = new Vector3(0.9f, 0.9f, 0.9f);
             block.GetComponent<F_BaseBlcokManager>()._pointNum = -1;
             CheckBound(block.transform.position);
@@ -350,7 +350,6 @@ public class Fill_GM : Dradetix_PuzzleGM {
     private void init_isUsedBlock() {
         for (int i = 0; i < 12; i++)
             for (int j = 0; j < 13; j++) {
-                _isUsedBlock[i, j] = false;
                 _isUsedBlock[i, j] = false;
             }
     }
@@ -405,59 +404,55 @@ public class Fill_GM : Dradetix_PuzzleGM {
     /// less keeps at least 6.5. The shadow width grows by 0.5 for each column.
     /// </summary>
     private void MoveBoundry() {
-        float dx = 0;
-        float dy = 0;
-        float x = 0;
-        float y = 0;
-        dx = right_bound - left_bound;
-        dy = top_bound - bottom_bound;
-        x = dx / 2 + left_bound;
-        y = dy / 2 + bottom_bound;
+        float dx = right_bound - left_bound;
+        float dy = top_bound - bottom_bound;
+        float x = dx / 2 + left_bound;
+        float y = dy / 2 + bottom_bound;
         if (dx == 10) {
             _mainCamera.GetComponent<Camera>().orthographicSize = 10;
-            _shadow.gameObject.transform.localScale = new Vector3(6.1f, 2, 1);
+            _shadow.transform.localScale = new Vector3(6.1f, 2, 1);
         }
         else if (dx == 9) {
             _mainCamera.GetComponent<Camera>().orthographicSize = 9;
-            _shadow.gameObject.transform.localScale = new Vector3(5.1f, 2, 1);
+            _shadow.transform.localScale = new Vector3(5.1f, 2, 1);
         }
         else if (dx == 8) {
 
             _mainCamera.GetComponent<Camera>().orthographicSize = 8.5f;
-            _shadow.gameObject.transform.localScale = new Vector3(4.6f, 2, 1);
+            _shadow.transform.localScale = new Vector3(4.6f, 2, 1);
         }
         else if (dx == 7) {
             _mainCamera.GetComponent<Camera>().orthographicSize = 7.5f;
-            _shadow.gameObject.transform.localScale = new Vector3(4.1f, 2, 1);
+            _shadow.transform.localScale = new Vector3(4.1f, 2, 1);
         }
         else if (dx == 6) {
             _mainCamera.GetComponent<Camera>().orthographicSize = 6.5f;
-            _shadow.gameObject.transform.localScale = new Vector3(3.6f, 2, 1);
+            _shadow.transform.localScale = new Vector3(3.6f, 2, 1);
         }
         else if (dx == 5) {
 
             _mainCamera.GetComponent<Camera>().orthographicSize = 6.5f;
-            _shadow.gameObject.transform.localScale = new Vector3(3.1f, 2, 1);
+            _shadow.transform.localScale = new Vector3(3.1f, 2, 1);
         }
         else if (dx == 4) {
             _mainCamera.GetComponent<Camera>().orthographicSize = 6.5f;
-            _shadow.gameObject.transform.localScale = new Vector3(2.6f, 2, 1);
+            _shadow.transform.localScale = new Vector3(2.6f, 2, 1);
         }
         else if (dx == 3) {
             _mainCamera.GetComponent<Camera>().orthographicSize = 6.5f;
-            _shadow.gameObject.transform.localScale = new Vector3(2.1f, 2, 1);
+            _shadow.transform.localScale = new Vector3(2.1f, 2, 1);
         }
         else if (dx == 2) {
             _mainCamera.GetComponent<Camera>().orthographicSize = 6.5f;
-            _shadow.gameObject.transform.localScale = new Vector3(1.6f, 2, 1);
+            _shadow.transform.localScale = new Vector3(1.6f, 2, 1);
         }
         else if (dx == 1) {
             _mainCamera.GetComponent<Camera>().orthographicSize = 6.5f;
-            _shadow.gameObject.transform.localScale = new Vector3(1.1f, 2, 1);
+            _shadow.transform.localScale = new Vector3(1.1f, 2, 1);
         }
         else {
             _mainCamera.GetComponent<Camera>().orthographicSize = 6.5f;
-            _shadow.gameObject.transform.localScale = new Vector3(0.4f, 2, 1);
+            _shadow.transform.localScale = new Vector3(0.4f, 2, 1);
         }
         // The shadow is placed one unit below the lowest row of tiles.
         _shadow.transform.position = new Vector3(x, bottom_bound - 1, 0);
@@ -514,14 +509,12 @@ public class Fill_GM : Dradetix_PuzzleGM {
     /// Rounds to the nearest integer tile, so 3.6, 2.4 becomes 4, 2.
     /// </summary>
     private Vector3 SanpPosion(Vector3 posion) {
-        Vector3 p = new Vector3(Mathf.Round(posion.x), Mathf.Round(posion.y), 0);
-        return p;
+        return new Vector3(Mathf.Round(posion.x), Mathf.Round(posion.y), 0);
     }
 
     private Vector3 Screen2World(Vector3 pos) {
         Vector3 temp = new Vector3(pos.x, pos.y, -Camera.main.transform.position.z);
-        Vector3 world = Camera.main.ScreenToWorldPoint(temp);
-        return world;
+        return Camera.main.ScreenToWorldPoint(temp);
     }
 #endregion function
 #region Condition_check
