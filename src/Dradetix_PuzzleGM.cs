@@ -236,8 +236,7 @@ public class Dradetix_PuzzleGM : MonoBehaviour {
         if (level == _levlelimit && stage + 1 == u && stage == _stagelimit) {
             Dradetix_Popup.instance.Show(_commingSoonPop);
         }
-        int index = BF_Table.Instance.GetTblLevel(level).stage[stage];
-        return index;
+        return BF_Table.Instance.GetTblLevel(level).stage[stage];
     }
 
     public virtual void Win()
@@ -246,7 +245,7 @@ public class Dradetix_PuzzleGM : MonoBehaviour {
         // 사운드
         Dradetix_SoundManager.instance.SuccessSnd();
 
-        StartCoroutine(StageRewardPopup2(1.5f));
+        StartCoroutine(StageRewardPopup(1.5f));
     }
 
     /// <summary>
@@ -254,7 +253,7 @@ public class Dradetix_PuzzleGM : MonoBehaviour {
     /// comes only when no reward matched; otherwise it waits until the reward is claimed through
     /// GetStageReward.
     /// </summary>
-    public IEnumerator StageRewardPopup2(float time) {
+    public IEnumerator StageRewardPopup(float time) {
         int level = BF_DataManager.Instance.playerData._selectlevel;
         int stage = BF_DataManager.Instance.playerData._selectStage;
         int notResulpop = 0;
@@ -277,8 +276,7 @@ public class Dradetix_PuzzleGM : MonoBehaviour {
 
     public Vector3 Screen2World(Vector3 pos) {
         Vector3 temp = new Vector3(pos.x, pos.y, -Camera.main.transform.position.z);
-        Vector3 world = Camera.main.ScreenToWorldPoint(temp);
-        return world;
+        return Camera.main.ScreenToWorldPoint(temp);
     }
 
     public virtual void AddTouchListener() {
