@@ -9,10 +9,10 @@ using Xunit;
 /// <summary>
 /// Each test plays the stage scene as the example builds it, with a new player's saved data.
 /// </summary>
-public class JobTests {
+public class PuzzleTests {
     private Fill_GM gm;
 
-    public JobTests() {
+    public PuzzleTests() {
         Host.Unload();
         Application.persistentDataPath = Directory.CreateTempSubdirectory().FullName;
         gm = StageScene.Build();
@@ -44,14 +44,14 @@ public class JobTests {
     }
 
     [Fact]
-    public void Job1_Start_opens_more_games_and_its_close_button_closes_it() {
+    public void Start_opens_more_games_and_its_close_button_closes_it() {
         Assert.True(gm._moreGamesPop.activeSelf);
         gm._moreGamesPop.GetComponent<Dradetix_MoregamePopManager>()._CloseBtn.onClick.Invoke();
         Assert.False(gm._moreGamesPop.activeSelf);
     }
 
     [Fact]
-    public void Job2_Load_stage_lays_tiles_frames_camera_and_opens_help_the_first_time_only() {
+    public void Load_stage_lays_tiles_frames_camera_and_opens_help_the_first_time_only() {
         Vector3[] dots = Load(0, 0);
         Assert.Equal(dots, Tiles());
         Assert.Empty(Tiles("FixedBlock"));
@@ -85,7 +85,7 @@ public class JobTests {
     }
 
     [Fact]
-    public void Job3_Dragging_through_neighbouring_tiles_adds_a_vertex_for_each() {
+    public void Dragging_through_neighbouring_tiles_adds_a_vertex_for_each() {
         Vector3[] dots = Load(0, 0);
         StageScene.Draw(dots.Take(4).ToArray());
         Assert.Equal(dots.Take(4).Prepend(dots[0]), Line.Select(v => P(v.x, v.y)));
@@ -117,7 +117,7 @@ public class JobTests {
     }
 
     [Fact]
-    public void Job4_A_line_through_every_dot_clears_the_stage_and_saves_progress() {
+    public void A_line_through_every_dot_clears_the_stage_and_saves_progress() {
         StageScene.Draw(Load(0, 0));
         Assert.Equal(1, Handheld.vibrations);
         Assert.Equal("success", Dradetix_SoundManager.instance._audioSource.played.Single().name);
@@ -134,7 +134,7 @@ public class JobTests {
     }
 
     [Fact]
-    public void Job5_An_unclaimed_stage_reward_comes_first_and_claiming_it_adds_a_hint() {
+    public void An_unclaimed_stage_reward_comes_first_and_claiming_it_adds_a_hint() {
         Load(0, 4);
         EventManager.SetStageWin();
         Host.Run(1.5f);
@@ -148,7 +148,7 @@ public class JobTests {
     }
 
     [Fact]
-    public void Job6_Stage_50_unlocks_the_next_level_and_reports_its_achievement_once() {
+    public void Stage_50_unlocks_the_next_level_and_reports_its_achievement_once() {
         Data._levelInfo[0].unLockedStageNum = 49;
         Load(0, 49);
         Win();
@@ -174,7 +174,7 @@ public class JobTests {
     }
 
     [Fact]
-    public void Job7_Next_loads_the_next_stage_and_Retry_reloads_the_same() {
+    public void Next_loads_the_next_stage_and_Retry_reloads_the_same() {
         Load(0, 0);
         Win();
         gm._resultPop.GetComponent<ResultPop_Manager>()._nextBtn.onClick.Invoke();
@@ -191,7 +191,7 @@ public class JobTests {
     }
 
     [Fact]
-    public void Job8_Reset_puts_the_line_on_the_start_and_vibrates_once_within_a_second() {
+    public void Reset_puts_the_line_on_the_start_and_vibrates_once_within_a_second() {
         Vector3[] dots = Load(0, 0);
         StageScene.Draw(dots.Take(4).ToArray());
         gm.ResetPos();
@@ -204,7 +204,7 @@ public class JobTests {
     }
 
     [Fact]
-    public void Job9_A_hint_shows_four_dots_with_a_sound_each_and_spends_one() {
+    public void A_hint_shows_four_dots_with_a_sound_each_and_spends_one() {
         Vector3[] dots = Load(0, 0);
         gm.Hint();
         Host.Run(0.5f);
@@ -236,7 +236,7 @@ public class JobTests {
     }
 
     [Fact]
-    public void Job10_Completed_levels_are_reported_after_sign_in_but_not_offline() {
+    public void Completed_levels_are_reported_after_sign_in_but_not_offline() {
         Data._levelInfo[0].unLockedStageNum = 50;
         BF_DataManager.Instance.SavePlayerLocalData();
         Reload();
@@ -250,7 +250,7 @@ public class JobTests {
     }
 
     [Fact]
-    public void Job11_Escape_hides_the_star_and_confetti_effects() {
+    public void Escape_hides_the_star_and_confetti_effects() {
         Load(0, 0);
         Win();
         Assert.True(gm._starEft.activeSelf);
@@ -260,14 +260,14 @@ public class JobTests {
     }
 
     [Fact]
-    public void Job12_Tapping_Home_goes_to_the_home_menu() {
+    public void Tapping_Home_goes_to_the_home_menu() {
         Load(0, 0);
         StageScene.Draw(Host.Active("Home")[0].transform.position);
         Assert.Equal(Menu.Depth0_home, Singleton<PopUp_Manager>.Instance._menu);
     }
 
     [Fact]
-    public void Job13_Editor_lays_the_grid_moves_the_start_and_toggles_edit_mode() {
+    public void Editor_lays_the_grid_moves_the_start_and_toggles_edit_mode() {
         gm.LoadEditBlock();
         Host.Frame();
         Assert.Equal(132, Tiles().Length);
